@@ -128,14 +128,14 @@ namespace NxWitnessSDKCommon
 
         /// <summary>
         /// In live mode, an ended stream is restarted so the view keeps showing the camera.
-        /// Playback streams are left stopped at their end. This handler is never attached to the
-        /// media player here.
+        /// Playback streams are left stopped at their end. LibVLC must not be called from its own
+        /// event, so the restart runs on the thread pool.
         /// </summary>
         private void MediaPlayer_EndReached(object sender, EventArgs e)
         {
             if (_streamMode == StreamMode.Live)
             {
-                PlayCameraAtTime();
+                System.Threading.ThreadPool.QueueUserWorkItem(_ => PlayCameraAtTime());
             }
         }
 
@@ -150,6 +150,7 @@ namespace NxWitnessSDKCommon
             _mediaPlayer.EnableKeyInput = false;
             _mediaPlayer.EnableHardwareDecoding = true;
             _mediaPlayer.Playing += MediaPlayer_Playing;
+            _mediaPlayer.EndReached += MediaPlayer_EndReached;
             _videoView.MediaPlayer = _mediaPlayer;
 
             CheckAndUpdateDeviceCapabilities();
@@ -172,6 +173,7 @@ namespace NxWitnessSDKCommon
             _digitalPtzController.Stop();
             _mediaPlayer.Stop();
             _mediaPlayer.Playing -= MediaPlayer_Playing;
+            _mediaPlayer.EndReached -= MediaPlayer_EndReached;
 
             _videoView.Click -= VideoView_Click;
             _videoView.DoubleClick -= VideoView_DoubleClick;
