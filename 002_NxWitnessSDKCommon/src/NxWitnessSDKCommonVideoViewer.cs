@@ -174,6 +174,9 @@ namespace NxWitnessSDKCommon
             _mediaPlayer.Stop();
             _mediaPlayer.Playing -= MediaPlayer_Playing;
             _mediaPlayer.EndReached -= MediaPlayer_EndReached;
+            _videoView.MediaPlayer = null;
+            _mediaPlayer.Dispose();
+            _libVLC.Dispose();
 
             _videoView.Click -= VideoView_Click;
             _videoView.DoubleClick -= VideoView_DoubleClick;
@@ -211,7 +214,8 @@ namespace NxWitnessSDKCommon
         private void PlayCameraAtTime(NameValueCollection urlParameters)
         {
             Uri targetUri = GetCameraUri((Guid)_deviceInfo.DeviceId, urlParameters);
-            _mediaPlayer.Play(new Media(_libVLC, targetUri.AbsoluteUri, FromType.FromLocation));
+            using (Media media = new Media(_libVLC, targetUri.AbsoluteUri, FromType.FromLocation))
+                _mediaPlayer.Play(media);
         }
 
         private Uri GetCameraUri(Guid deviceId, NameValueCollection urlParameters)
@@ -309,12 +313,12 @@ namespace NxWitnessSDKCommon
 
         private void PlayRegular()
         {
-            // Resuming from a pause that followed Play only unpauses the existing media. Any other
-            // path rebuilds the stream URI from _playbackTime, because the server-side position or
-            // speed may differ from what is wanted.
+            // Resuming from a pause that followed Play, with no seek since, only unpauses the
+            // existing media. Any other path rebuilds the stream URI from _playbackTime, because
+            // the server-side position or speed may differ from what is wanted.
             if (_currentPlaybackCommand == PlaybackCommand.Pause)
             {
-                if (_previousPlaybackCommand == PlaybackCommand.Play)
+                if (_previousPlaybackCommand == PlaybackCommand.Play && !_shouldReInitializePlaybackUri)
                 {
                     _mediaPlayer.Play();
                     return;
@@ -350,6 +354,12 @@ namespace NxWitnessSDKCommon
                 // Pausing after fast-forward keeps the same five-times catch-up as PlayRegular.
                 // The later Play then restarts the stream near the paused frame.
                 _playbackTime += TimeSpan.FromTicks(timeChange.Ticks * ThinClientPlaybackSpeedModifier);
+            }
+            else if (_currentPlaybackCommand == PlaybackCommand.Play)
+            {
+                // Pausing after Play catches up one-to-one, as FastForward does, so a fast-forward
+                // from the pause starts at the paused frame and not at the last seek.
+                _playbackTime += DateTimeOffset.Now - _lastPlaybackCommandTime;
             }
         }
 
