@@ -44,10 +44,10 @@ namespace NxWitnessSDKCommon
         private PlaybackCommand _previousPlaybackCommand;
         private readonly object _vlcInitializationLockObj = new object();
 
-        public NxWitnessSDKCommonVideoViewer(DeviceInfo deviceInfo, IHostInterface hostInterface, string IntegrationName)
+        public NxWitnessSDKCommonVideoViewer(DeviceInfo deviceInfo, IHostInterface hostInterface, string integrationName)
         {
             _deviceInfo = deviceInfo;
-            _integrationName = IntegrationName;
+            _integrationName = integrationName;
             _recorderData = IntegrationSerializeHelper.DeserializeItem<NxWitnessSDKRecorderData>(deviceInfo.ParentDevice.Attributes);
             _oracle = new LoggingOracle(_integrationName, hostInterface, _recorderData.Details.LogVerbosity);
             _errorControl = new VideoErrorControl();
@@ -160,7 +160,7 @@ namespace NxWitnessSDKCommon
 
         private void MediaPlayer_Playing(object sender, EventArgs e)
         {
-            _oracle.WriteToLog(OracleLogItem.Level.Debug, Strings.MediaPlayerPlayingMessage + _deviceInfo.Name + Strings.PunctuationPeriod);
+            _oracle.WriteToLog(OracleLogItem.Level.Debug, Strings.MediaPlayerPlayingMessage + _deviceInfo.Name + Strings.FullStop);
         }
 
         public bool IsConnected()
@@ -365,8 +365,6 @@ namespace NxWitnessSDKCommon
 
         private void FastForward()
         {
-            NameValueCollection urlParameters = new NameValueCollection();
-
             if (_currentPlaybackCommand == PlaybackCommand.Play)
             {
                 // While playing at normal speed, the position moves one-to-one with wall-clock
@@ -375,7 +373,7 @@ namespace NxWitnessSDKCommon
                 _playbackTime += DateTimeOffset.Now - _lastPlaybackCommandTime;
             }
 
-            urlParameters = new NameValueCollection()
+            NameValueCollection urlParameters = new NameValueCollection()
             {
                 [Strings.NxWitnessPlaybackTimeUrlParameter] = string.Format(Strings.ParameterLiteralParamTemplate, _playbackTime.ToUnixTimeMilliseconds()),
                 [Strings.NxWitnessPlaybackSpeedUrlParameter] = Strings.NxWitnessPlaybackSpeedMaxSpeed
@@ -435,7 +433,7 @@ namespace NxWitnessSDKCommon
         public void SendPtzCommand(PtzCommand command, int argument)
         {
             // Any non-zero argument means start movement, and zero means stop.
-            SendPTZCommand(new AdvancedCCTVPtzControlRequest(_deviceInfo, command, argument == 0 ? false : true));
+            SendPTZCommand(new AdvancedCCTVPtzControlRequest(_deviceInfo, command, argument != 0));
         }
 
         public void GotoPtzPreset(int preset)
@@ -466,12 +464,12 @@ namespace NxWitnessSDKCommon
             var toursForCamera = _networkManager.GetToursForCamera((Guid)_deviceInfo.DeviceId);
             if (toursForCamera?.tours?.Any() == true)
             {
-                foreach (var preset in toursForCamera.tours)
+                foreach (var tour in toursForCamera.tours)
                 {
                     deviceCapabilities.AvailableTours.Add(new PtzPresetDetails()
                     {
-                        Identifier = string.Format(Strings.ParameterLiteralParamTemplate, preset.id),
-                        DisplayName = preset.name,
+                        Identifier = string.Format(Strings.ParameterLiteralParamTemplate, tour.id),
+                        DisplayName = tour.name,
                     });
                 }
                 deviceCapabilities.SupportedPtzCommands |= PtzCommand.StartTour;

@@ -6,7 +6,6 @@ namespace NxWitnessSDKCommon
     public static class Strings
     {
         public const string FullStop = ".";
-        public const string PunctuationPeriod = ".";
         public const string ParameterLiteralParamTemplate = "{0}";
 
         public const string MissingPrerequisitesVLCRuntimesError = "The {0} video viewer cannot start: the VLC runtime folder is missing.";

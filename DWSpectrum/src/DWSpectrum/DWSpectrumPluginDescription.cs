@@ -143,10 +143,7 @@ namespace DWSpectrum
             var data = IntegrationSerializeHelper.DeserializeItem<NxWitnessSDKRecorderData>(context.Attributes) ??
                        new NxWitnessSDKRecorderData();
 
-
-            var returnData = data.Details;
-
-            return returnData;
+            return data.Details;
         }
 
         public string SerializeDeviceAttributes(DeviceInfo context, object attributes)
@@ -183,7 +180,7 @@ namespace DWSpectrum
         {
             if (data is BaseCommand)
             {
-                return IntegrationSerializeHelper.SerializeItem((data as BaseCommand));
+                return IntegrationSerializeHelper.SerializeItem(data as BaseCommand);
             }
 
             return null;
